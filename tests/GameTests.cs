@@ -150,7 +150,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Waves_BringARockAtTheHubAfterTheFirstInterval()
+    public void Waves_BringARockAtTheHubAfterTheFirstIntervalAsDifficultyRises()
     {
         Play();
         Engine.Run(4.4f);
@@ -159,6 +159,7 @@ public class GameTests
         var rock = Assert.Single(Object.FindObjectsByType<Asteroid>(FindObjectsSortMode.None));
         var body = rock.GetComponent<Rigidbody2D>();
         Assert.True(Vector2.Dot(body.linearVelocity, body.position) < 0f);
+        Assert.Equal(4.6f / 120f, GameManager.Instance.DifficultyFactor, 0.002f);
     }
 
     [Fact]
