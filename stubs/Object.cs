@@ -83,8 +83,11 @@ namespace UnityEngine
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
-        public T GetComponentInChildren<T>() =>
-            Tree().Where(go => go.activeInHierarchy).SelectMany(go => go.components).OfType<T>().FirstOrDefault();
+        public T GetComponentInChildren<T>() => ActiveComponentsInTree<T>().FirstOrDefault();
+
+        // Self first, then the children, depth first; inactive objects left out.
+        internal IEnumerable<T> ActiveComponentsInTree<T>() =>
+            Tree().Where(go => go.activeInHierarchy).SelectMany(go => go.components).OfType<T>();
 
         public T GetComponentInParent<T>() =>
             GetComponent<T>() ?? (transform.parent is null ? default : transform.parent.gameObject.GetComponentInParent<T>());
