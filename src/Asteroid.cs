@@ -11,7 +11,7 @@ public class Asteroid : MonoBehaviour
     /// Starts true so kills by the ship or a rocket go through Split; the Hub collision clears it
     /// first.
     /// </summary>
-    private bool isSplitting = true;
+    protected bool isSplitting = true;
 
     void Awake()
     {

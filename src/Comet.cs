@@ -2,7 +2,6 @@ using UnityEngine;
 
 public class Comet : Asteroid
 {
-    private bool isSplitting = false;
     private Rigidbody2D rb;
     private Hub hub;
 
@@ -20,6 +19,11 @@ public class Comet : Asteroid
         {
             Debug.LogWarning("Hub не найден на сцене!");
         }
+    }
+
+    // Hides Asteroid's Start: the comet is already launched, and the base hub and rb stay unset.
+    void Start()
+    {
     }
 
     private void Launch()

@@ -334,9 +334,12 @@ public class ShipController : MonoBehaviour
             
             ApplyStun(hubBounceStunTime); 
             
-            // Requires a Hub component and HubUI.Instance. Each bounce costs the Hub 5 hp.
+            // Requires a Hub component. Each bounce costs the Hub 5 hp.
             collision.gameObject.GetComponent<Hub>().TakeDamage(5);
-            HubUI.Instance.SpawnFloatingTextAtPosition(worldPosition: transform.position, delta: -5f, isEnergy: false);
+            if (HubUI.Instance != null)
+            {
+                HubUI.Instance.SpawnFloatingTextAtPosition(worldPosition: transform.position, delta: -5f, isEnergy: false);
+            }
             Debug.Log("Бум! Корабль отскочил от Hub'а.");
         }
     }
