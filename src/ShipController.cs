@@ -238,9 +238,9 @@ public class ShipController : MonoBehaviour
                 rb.AddRelativeForce(Vector2.down * reversePower * Mathf.Abs(verticalInput), ForceMode2D.Force);
             }
 
-            // Component of velocity along the nose (transform.up), despite the name.
-            float velocityOnLocalX = Vector2.Dot(rb.linearVelocity, transform.up);
-            Vector2 targetVelocity = transform.up * velocityOnLocalX;
+            // Component of velocity along the nose (transform.up).
+            float velocityOnLocalY = Vector2.Dot(rb.linearVelocity, transform.up);
+            Vector2 targetVelocity = transform.up * velocityOnLocalY;
 
             
             // Grip pulls sideways drift toward zero. With gripPower 3 and 0.02 s steps, 6% of it
