@@ -61,7 +61,7 @@ public class HubUI : MonoBehaviour
         if (hpSlider != null && hpText != null)
         {
             // Clamp чтобы значение не ушло в минус или больше максимума визуально
-            float currentHp = Mathf.Clamp((float)hub.hp, 0f, maxHp);
+            float currentHp = Mathf.Clamp(hub.hp, 0f, maxHp);
             
             hpSlider.value = currentHp;
             // currentHp is an unformatted float, so 75 hp prints as 75 / 100.
@@ -71,7 +71,7 @@ public class HubUI : MonoBehaviour
         // Обновляем Energy
         if (energySlider != null && energyText != null)
         {
-            float currentEnergy = Mathf.Clamp((float)hub.energy, 0f, maxEnergy);
+            float currentEnergy = Mathf.Clamp(hub.energy, 0f, maxEnergy);
             
             energySlider.value = currentEnergy;
             // F0 rounds to whole numbers for display.
