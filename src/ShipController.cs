@@ -306,11 +306,7 @@ public class ShipController : MonoBehaviour
             else
             {
                 Debug.Log("Stun");
-                ShipController ship = gameObject.GetComponent<ShipController>();
-                if (ship != null)
-                {
-                    ship.ApplyStun(1.4f);
-                }
+                ApplyStun(1.4f);
             }
         }
         // Not an else-if: this is checked on its own, by tag or by a Hub component.
