@@ -38,8 +38,6 @@ public class Asteroid : MonoBehaviour
         
         rb.linearVelocity = dir * speed;
 
-        float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg - 90f;
-        
         // The int overload excludes the upper bound, so spin is 15 to 29 degrees per second, in
         // either direction.
         float rotationSpeed = Random.Range(15, 30);
